@@ -51,6 +51,7 @@ namespace eltaro
             }
             portname = portnames[which];
 
+            closeComPort();
             comport.PortName = portname;
             comport.BaudRate = 9600;
             comport.Open();
@@ -67,11 +68,12 @@ namespace eltaro
                 try {
                     comport.Write(text, 0, len);
                 } catch (TimeoutException) {
-                    // A timeout reports 0 bytes written; a closed port still returns len.
+                    // A timeout reports 0 bytes written, as does a port that is not open.
                     return 0;
                 }
+                return len;
             }
-            return len;
+            return 0;
         }
 
         public static int closeComPort()

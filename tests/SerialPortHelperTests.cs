@@ -42,7 +42,7 @@ public class SerialPortHelperTests : IDisposable
         Open();
         Assert.Equal(0, SerialPortHelper.closeComPort());
         byte[] before = File.ReadAllBytes(Received);
-        SerialPortHelper.writeToComPort("F100"u8.ToArray(), 4);
+        Assert.Equal(0, SerialPortHelper.writeToComPort("F100"u8.ToArray(), 4));
         Assert.Equal(before, ReceivedAfter(before.Length + 1));
         Open();
     }
