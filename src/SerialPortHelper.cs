@@ -16,9 +16,7 @@ namespace eltaro
             if (comport == null) {
                 comport = new System.IO.Ports.SerialPort();
             }
-            string[] portnames = null;
-
-            portnames = SerialPort.GetPortNames();
+            string[] portnames = SerialPort.GetPortNames();
             // GetUpperBound(0) is the last index, or -1 for an empty array, so adding one gives
             // the port count, 0 when none exist.
             return portnames.GetUpperBound(0) + 1;
@@ -30,9 +28,7 @@ namespace eltaro
             if (comport == null) {
                 comport = new System.IO.Ports.SerialPort();
             }
-            string[] portnames = null;
-
-            portnames = SerialPort.GetPortNames();
+            string[] portnames = SerialPort.GetPortNames();
             return portnames[which];
         }
 
@@ -41,10 +37,9 @@ namespace eltaro
             if (comport == null) {
                 comport = new System.IO.Ports.SerialPort();
             }
-            string[] portnames = null;
+            string[] portnames = SerialPort.GetPortNames();
             string portname = null;
 
-            portnames = SerialPort.GetPortNames();
             // With no ports this returns -1 before indexing; an out-of-range which still throws.
             if (portnames.GetUpperBound(0) < 0) {
                 return -1;
